@@ -40,8 +40,8 @@ namespace ObdeNix.ALPR.FtpServer
 
             try
             {
-                // Stop disposes the current server before Start reuses it on the new port.
                 this.Stop();
+                this._ftpServer = new ObdeNix.FTPServer.Core.FtpServer(true);
 
                 this._ftpServer.Start(IPAddress.Any, ftpPort);
             }

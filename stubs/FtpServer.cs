@@ -23,7 +23,7 @@ namespace ObdeNix.FTPServer.Core
 
         public void Start(IPAddress address, int port)
         {
-            this._provider = new ServiceCollection()
+            this._provider ??= new ServiceCollection()
                 .AddFtpServer(b => b.UseDotNetFileSystem().EnableAnonymousAuthentication())
                 .Configure<FtpServerOptions>(o => { o.ServerAddress = address.ToString(); o.Port = port; })
                 .AddSingleton<IFtpCommandMiddleware>(this)
