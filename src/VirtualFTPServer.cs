@@ -45,7 +45,7 @@ namespace ObdeNix.ALPR.FtpServer
 
                 this._ftpServer.Start(IPAddress.Any, ftpPort);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
